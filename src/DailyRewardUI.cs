@@ -15,6 +15,10 @@ public class DailyRewardUI : GameUI
         {
             Show(PersistenData.DailyRewardProgress + 1);
         }
+        else
+        {
+            Hide();
+        }
     }
     public void Show(int day)
     {

@@ -63,7 +63,7 @@ public class GOAD : MonoBehaviour
     /// <summary>
     /// Show ramdom quang cao xen ke
     /// </summary>
-    public void ShowInterstial(UnityEvent onClosed)
+    public void ShowInterstial(UnityEvent onClosed = null)
     {
         // Only the latest listener is kept, and each call replaces the previous one.
         onIntersitialClosed = onClosed;

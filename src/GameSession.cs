@@ -16,11 +16,12 @@ public class GameSession
     }
 
     /// <summary>
-    /// Appends the pool's ids without clearing the list first, then shuffles them. The first map is
-    /// taken and the session counter restarts at 0.
+    /// Refills the list with the pool's ids, then shuffles them. The first map is taken and the
+    /// session counter restarts at 0.
     /// </summary>
     public void ResetSessionData(Map[] pool)
     {
+        availableMapIDs.Clear();
         foreach (Map m in pool)
         {
             availableMapIDs.Add(m.id);

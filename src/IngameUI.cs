@@ -441,12 +441,13 @@ public class IngameUI : GameUI
     public void ShowPowerUpCount()
     {
         // Slots 0, 1 and 2 are heal, immo and freeze. A zero count hides the slot through its
-        // label's parent.
+        // label's parent, and a restocked slot shows again.
         if (PersistenData.HealPowerUps == 0)
         {
             lbPowerUpCount[0].transform.parent.gameObject.SetActive(false);
         } else
         {
+            lbPowerUpCount[0].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[0].text = PersistenData.HealPowerUps + "";
         }
 
@@ -456,6 +457,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[1].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[1].text = PersistenData.ImmoPowerUps + "";
         }
 
@@ -465,6 +467,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[2].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[2].text = PersistenData.FreezePowerUps + "";
         }
 

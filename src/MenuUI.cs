@@ -45,14 +45,16 @@ public class MenuUI : GameUI
 
     public void ShowConfirmExit()
     {
-        // Rewinding first lets repeated Escape presses replay the popup animation from the start.
+        // Rewinding first lets repeated Escape presses replay the popup animation from the start;
+        // the popup is reactivated after HideConfirmExit.
+        confirmExit.SetActive(true);
         exitTweener.ResetToBeginning();
         exitTweener.PlayForward();
     }
 
     public void HideConfirmExit()
     {
-        // Only deactivates the popup; the tween is reset the next time it is shown.
+        // Only deactivates the popup; ShowConfirmExit reactivates it and resets the tween.
         confirmExit.SetActive(false);
     }
 

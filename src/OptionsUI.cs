@@ -91,6 +91,8 @@ public class OptionsUI : GameUI
     {
         // The saved index is used directly. A value outside 0..allLanguages.Length-1 throws here.
         lbLanguage.text = allLanguages[PersistenData.Language];
+        checkShowSound();
+        checkShowMusic();
     }
 
     public void SoundButton()

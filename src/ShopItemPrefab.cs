@@ -38,7 +38,7 @@ public class ShopItemPrefab : MonoBehaviour {
 	}
 
 	public void ShowUsing() {
-		usingObject.SetActive(false);
+		usingObject.SetActive(showType == ShopItemType.Weapon && PersistenData.UsingWeapon == weaponData.id);
 	}
 
 	public void SetItem(ShopItemUI shopItemUI, PowerUp powerUpData) {

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class AdventureData
+{
+    public int[] connectedPrefabID;
+    public int requiredStars;
+}

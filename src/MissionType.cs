@@ -1,0 +1,10 @@
+public enum MissionType
+{
+    Kill,
+    Shoot,
+    ClearWave,
+    DealDamage,
+    Run,
+    PickUpWeapon,
+    Headshot
+}

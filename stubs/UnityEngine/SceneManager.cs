@@ -1,0 +1,11 @@
+// Stands in for Unity's engine: SceneManagement (one scene).
+namespace UnityEngine.SceneManagement;
+
+public struct Scene
+{
+	public string name => "Main";
+}
+public static class SceneManager
+{
+	public static Scene GetActiveScene() => new Scene();
+}
