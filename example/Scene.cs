@@ -201,7 +201,7 @@ public class Scene
         Set(s.showDamage, "duration", 1f);
         Set(s.showDamage, "gameMainCamera", s.mainCamera);
 
-        Controller ctrl = s.controller = Add<Controller>("Controller", ui, false);
+        Controller ctrl = s.controller = Add<Controller>("Controller", inplay, false);
         GameJoystick joy = s.joystick = ctrl.moveJoystick = Add<GameJoystick>("Joystick", ctrl.transform);
         joy.radius = 100;
         joy.joyBackground = joy.gameObject.AddComponent<Image>();
