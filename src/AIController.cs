@@ -34,7 +34,13 @@ public class AIController : MonoBehaviour
     void FixedUpdate()
     {
         CharacterInformation target = Nearest();
-        if (target == null || info.isFrozen || !info.isAlive || (delay -= Time.deltaTime) > 0)
+        if (target == null || info.isFrozen || !info.isAlive)
+        {
+            step.StopRunAnimation();
+            return;
+        }
+        delay -= Time.deltaTime;
+        if (delay > 0)
         {
             step.StopRunAnimation();
             return;
@@ -50,7 +56,31 @@ public class AIController : MonoBehaviour
             fighting.Attack();
         }
         bool above = d.y > 1f && target.isGrounded;
-        float dir = Mathf.Sign(d.z) * (armed ? (dz > 8f || above ? 1f : dz < keepAway ? -1f : 0f) : (inReach ? 0f : 1f));
+        float move;
+        if (armed)
+        {
+            if (dz > 8f || above)
+            {
+                move = 1f;
+            }
+            else if (dz < keepAway)
+            {
+                move = -1f;
+            }
+            else
+            {
+                move = 0f;
+            }
+        }
+        else if (inReach)
+        {
+            move = 0f;
+        }
+        else
+        {
+            move = 1f;
+        }
+        float dir = Mathf.Sign(d.z) * move;
         if (dir == 0)
         {
             step.StopRunAnimation();

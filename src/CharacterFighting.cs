@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class CharacterFighting : MonoBehaviour
@@ -53,7 +54,7 @@ public class CharacterFighting : MonoBehaviour
         }
         cooldown = punchCooldown;
         Vector3 center = info.mainRig.position + dir * punchReach + Vector3.up * 0.2f;
-        var hit = new System.Collections.Generic.List<CharacterInformation>();
+        var hit = new List<CharacterInformation>();
         foreach (Collider c in Physics.OverlapSphere(center, 0.5f))
         {
             BombCrate crate = c.GetComponent<BombCrate>();

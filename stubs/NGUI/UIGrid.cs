@@ -23,8 +23,6 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public delegate void OnCenterCallback(GameObject centeredObject);
-    public OnCenterCallback onCenter;
     public GameObject centeredObject;
 
     void OnEnable()
@@ -37,6 +35,5 @@ public class UICenterOnChild : MonoBehaviour
     public void CenterOn(Transform target)
     {
         centeredObject = target.gameObject;
-        onCenter?.Invoke(centeredObject);
     }
 }

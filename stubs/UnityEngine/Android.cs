@@ -28,7 +28,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => As<T>(Run(methodName, args));
         public void CallStatic(string methodName, params object[] args) => Run(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => As<T>(Run(methodName, args));
-        public void SetStatic<T>(string fieldName, T val) { }
 
         public T GetStatic<T>(string fieldName)
         {

@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: the inspector and component attributes.
+// Stands in for Unity's engine: the inspector attributes.
 using System;
 
 namespace UnityEngine;
@@ -7,13 +7,3 @@ namespace UnityEngine;
 [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute(float height = 8f) { this.height = height; } }
-[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public sealed class RequireComponent : Attribute
-{
-	public Type m_Type0, m_Type1, m_Type2;
-	public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-	public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-	public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
-}

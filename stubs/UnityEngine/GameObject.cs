@@ -47,9 +47,6 @@ public sealed class GameObject : Object
 			comps[comps.IndexOf(o)] = n; transform = n; o.destroyed = true;
 			return n;
 		}
-		foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-			foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				if (q != null && GetComponent(q) == null) AddComponent(q);
 		var c = (Component)Activator.CreateInstance(t, true);
 		Attach(c);
 		Ser.Fill(c);

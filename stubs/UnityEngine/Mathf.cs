@@ -12,7 +12,6 @@ public static class Mathf
 	public static float Asin(float f) => (float)Math.Asin(f);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 	public static float Sqrt(float f) => (float)Math.Sqrt(f);
-	public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 	public static float Abs(float f) => Math.Abs(f);
 	public static int Abs(int v) => Math.Abs(v);
 	public static float Min(float a, float b) => a < b ? a : b;
@@ -22,8 +21,6 @@ public static class Mathf
 	public static float Floor(float f) => (float)Math.Floor(f);
 	public static float Ceil(float f) => (float)Math.Ceiling(f);
 	public static float Round(float f) => (float)Math.Round(f);
-	public static int FloorToInt(float f) => (int)Math.Floor(f);
-	public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 	public static int RoundToInt(float f) => (int)Math.Round(f);
 	public static float Sign(float f) => f >= 0f ? 1f : -1f;
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
@@ -31,5 +28,4 @@ public static class Mathf
 	public static float Clamp01(float v) => v < 0f ? 0f : v > 1f ? 1f : v;
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-	public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 }

@@ -53,7 +53,6 @@ public class LineRenderer : Renderer
 	public bool useWorldSpace = true, loop;
 	public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
 	public void SetPosition(int index, Vector3 position) => points[index] = position;
-	public Vector3 GetPosition(int index) => points[index];
 }
 
 public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
@@ -65,31 +64,15 @@ public class Material : Object
 	public Material(Material source) { name = source.name; color = source.color; shader = source.shader; }
 }
 
-public struct Rect
-{
-	public float x, y, width, height;
-	public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-}
-public class Texture : Object { public int width { get; protected set; } public int height { get; protected set; } }
-public class Texture2D : Texture { public Texture2D(int width, int height) { this.width = width; this.height = height; } }
 public class Sprite : Object
 {
-	public Texture2D texture { get; private set; }
-	public Rect rect { get; private set; }
-	public Vector2 pivot { get; private set; }
 	public Sprite() { }
 	public Sprite(string name) { this.name = name; }
-	public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-		new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
 }
 
 public class Camera : Behaviour
 {
-	public float orthographicSize = 5f, fieldOfView = 60f;
-	public static Camera main
-	{
-		get { foreach (var g in Host.SceneObjects()) if (g.tag == "MainCamera" && g.activeInHierarchy && g.GetComponent<Camera>() is { enabled: true } c) return c; return null; }
-	}
+	public float orthographicSize = 5f;
 	const float K = 40f;
 	public Vector3 WorldToScreenPoint(Vector3 p)
 	{

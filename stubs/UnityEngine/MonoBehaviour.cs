@@ -31,10 +31,6 @@ public class MonoBehaviour : Behaviour
 		if (Host.Method(GetType(), methodName, false) == null) { Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called."); return; }
 		Host.invokes.Add(new Host.Inv { m = this, n = methodName, due = Time.t + time, rep = repeatRate });
 	}
-	public void CancelInvoke() => Host.invokes.RemoveAll(i => i.m == (object)this);
-	public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.m == (object)this && i.n == methodName);
-	public bool IsInvoking() => Host.invokes.Exists(i => i.m == (object)this);
-	public bool IsInvoking(string methodName) => Host.invokes.Exists(i => i.m == (object)this && i.n == methodName);
 	public static void print(object message) => Debug.Log(message);
 }
 

@@ -15,7 +15,6 @@ public class Object
 	internal bool destroyed, dying;
 	string _name;
 	public virtual string name { get => _name; set => _name = value; }
-	public int GetInstanceID() => id;
 	internal virtual bool Alive => !destroyed;
 	static bool IsNull(Object o) => (object)o == null || !o.Alive;
 	public static bool operator ==(Object a, Object b) { bool x = IsNull(a), y = IsNull(b); return x || y ? x && y : ReferenceEquals(a, b); }

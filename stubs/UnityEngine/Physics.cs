@@ -6,19 +6,15 @@ using System.Linq;
 namespace UnityEngine;
 
 public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-[Flags]
-public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
 public class Rigidbody : Component
 {
 	public Vector3 velocity, angularVelocity;
 	public float mass = 1f, drag, angularDrag = 0.05f;
 	public bool useGravity = true, isKinematic, freezeRotation;
-	public RigidbodyConstraints constraints;
 	[NonSerialized] internal Vector3 pre;
 	public Vector3 position { get => transform.position; set => transform.position = value; }
 	public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-	public void MovePosition(Vector3 p) => position = p;
 	public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) => velocity += mode switch
 	{
 		ForceMode.Force => f / mass * Time.fixedDeltaTime,
@@ -55,13 +51,6 @@ public class BoxCollider : Collider
 {
 	public Vector3 center, size = Vector3.one;
 	internal override Vector3 Size => size;
-	internal override Vector3 Center => center;
-}
-public class SphereCollider : Collider
-{
-	public Vector3 center;
-	public float radius = 0.5f;
-	internal override Vector3 Size => Vector3.one * (2f * radius);
 	internal override Vector3 Center => center;
 }
 
@@ -157,7 +146,4 @@ public struct LayerMask
 	public int value { get => m; set => m = value; }
 	public static implicit operator int(LayerMask l) => l.m;
 	public static implicit operator LayerMask(int i) => new LayerMask { m = i };
-	static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-	public static int NameToLayer(string n) => n != "" && Array.IndexOf(names, n) is var i && i >= 0 ? i : -1;
-	public static int GetMask(params string[] n) => n.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (r, l) => r | 1 << l);
 }

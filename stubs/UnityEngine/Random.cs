@@ -10,8 +10,4 @@ public static class Random
 		maxExclusive > minInclusive ? minInclusive + r.Next(maxExclusive - minInclusive)
 		: maxExclusive < minInclusive ? maxExclusive + 1 + r.Next(minInclusive - maxExclusive) : minInclusive;
 	public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
-	public static Vector3 insideUnitSphere
-	{
-		get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-	}
 }

@@ -9,9 +9,7 @@ public static class Time
 	internal static float dt, udt, scale = 1, fixedDt = 1f / 60f;
 	public static float time => (float)t;
 	public static float deltaTime => dt;
-	public static float unscaledTime => (float)ut;
 	public static float unscaledDeltaTime => udt;
-	public static float realtimeSinceStartup => (float)ut;
 	public static float fixedDeltaTime { get => fixedDt; set => fixedDt = value; }
 	public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
 	public static int frameCount { get; internal set; }
@@ -21,7 +19,6 @@ public static class Input
 {
 	internal static readonly HashSet<KeyCode> down = new(), pending = new();
 	public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-	public static bool GetKey(KeyCode key) => down.Contains(key);
 }
 
 public enum KeyCode

@@ -30,9 +30,6 @@ public class Transform : Component, IEnumerable
 	}
 	public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 	public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-	public Vector3 forward => Vector3.forward;
-	public Vector3 right => Vector3.right;
-	public Vector3 up => Vector3.up;
 
 	public Transform parent { get => p; set => SetParent(value, true); }
 	public void SetParent(Transform parent) => SetParent(parent, true);

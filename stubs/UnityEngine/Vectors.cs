@@ -22,7 +22,6 @@ public struct Vector3
 	public void Normalize() => this = normalized;
 	public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 	public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-	public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 	public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
@@ -31,7 +30,6 @@ public struct Vector3
 		return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
 	}
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
-	public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
@@ -68,7 +66,6 @@ public struct Vector2
 		return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
 	}
 	public static Vector2 Scale(Vector2 a, Vector2 b) => new(a.x * b.x, a.y * b.y);
-	public static Vector2 ClampMagnitude(Vector2 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
 	public static Vector2 operator -(Vector2 a) => new(-a.x, -a.y);
