@@ -9,12 +9,14 @@ using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The typed commands of the start, one line each: click, show, key, stick, wait, quit.
+/// The typed commands of the start, one line each: click, hold, show, key, stick, wait, quit.
 /// </summary>
 public static class Commands
 {
-    const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-    public const string Help = "commands: click OBJECT METHOD [ARG] | show | key KEYCODE | stick X Y | stick | wait SECONDS | quit";
+    const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    public const string Help = "commands: click BUTTON [ARG] | hold BUTTON | hold | show | key KEYCODE | stick X Y | stick | wait SECONDS | quit";
+
+    static Scene.Button held;
 
     /// <summary>
     /// Runs one command, then one frame. Returns what the command printed (also sent to
@@ -34,8 +36,11 @@ public static class Commands
         {
             case "quit":
                 return null;
-            case "click" when w.Length >= 3:
-                Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null, Say);
+            case "click" when w.Length == 2 || w.Length == 3:
+                Click(w[1], w.Length == 3 ? w[2] : null, Say);
+                break;
+            case "hold" when w.Length <= 2:
+                Hold(w.Length == 2 ? w[1] : null, Say);
                 break;
             case "show":
                 Show(Say);
@@ -65,84 +70,82 @@ public static class Commands
     }
 
     /// <summary>
-    /// Active objects named name, or whose path ends with it; "name#2" picks the third of several.
+    /// The active buttons that take a tap now: shown (not scaled to nothing), their collider, if any, on.
     /// </summary>
-    static GameObject Find(string name)
+    static IEnumerable<Scene.Button> Buttons()
+    {
+        return Host.SceneObjects().Where(g => g.activeInHierarchy && g.transform.lossyScale.x != 0).Select(g => g.GetComponent<Scene.Button>())
+            .Where(b => b != null && (b.GetComponent<Collider>() == null || b.GetComponent<Collider>().enabled));
+    }
+
+    /// <summary>
+    /// The button named name, or whose path ends with it; "name#2" picks the third of several.
+    /// </summary>
+    static Scene.Button Find(string name, Action<string> say)
     {
         string[] parts = name.Split('#');
         int index = parts.Length > 1 && int.TryParse(parts[1], out int i) ? i : 0;
         string n = parts[0];
-        return Host.SceneObjects().Where(g => g.activeInHierarchy && (g.name == n || PathOf(g).EndsWith("/" + n))).Skip(index).FirstOrDefault();
+        Scene.Button button = Buttons().Where(b => b.name == n || PathOf(b.gameObject).EndsWith("/" + n)).Skip(index).FirstOrDefault();
+        if (button == null) say("no button " + name + " to tap now");
+        return button;
+    }
+
+    static void Click(string name, string arg, Action<string> say)
+    {
+        Scene.Button b = Find(name, say);
+        if (b == null) return;
+        if (!string.IsNullOrEmpty(b.release))
+        {
+            say(name + " is held: hold " + name + ", then hold alone to let go");
+            return;
+        }
+        if (b.rows == null && arg != null)
+        {
+            say(name + " takes no argument");
+            return;
+        }
+        if (b.rows != null && !(int.TryParse(arg, out int row) && row >= 0 && row < b.rows.childCount))
+        {
+            say(name + " has rows 0 to " + (b.rows.childCount - 1) + ": click " + name + " ROW");
+            return;
+        }
+        Call(b, b.method, arg, say);
     }
 
     /// <summary>
-    /// The scripts an object's click reaches: its own, and a button's target.
+    /// Presses a held button (attack) and keeps it down; alone, lets go of the one held.
     /// </summary>
-    static IEnumerable<MonoBehaviour> Targets(GameObject g)
+    static void Hold(string name, Action<string> say)
     {
-        foreach (MonoBehaviour b in g.GetComponents<MonoBehaviour>())
+        if (name == null)
         {
-            yield return b is Scene.Button button ? button.target : b;
-        }
-    }
-
-    static IEnumerable<MethodInfo> Clickable(MonoBehaviour b)
-    {
-        for (Type t = b.GetType(); t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
-        {
-            foreach (MethodInfo m in t.GetMethods(Methods))
-            {
-                if (!m.IsSpecialName && m.GetParameters().Length <= 1 && !m.Name.StartsWith("<")) yield return m;
-            }
-        }
-    }
-
-    static void Click(string name, string method, string arg, Action<string> say)
-    {
-        GameObject g = Find(name);
-        if (g == null)
-        {
-            say("no active object " + name);
+            if (held != null) Call(held, held.release, null, say);
+            held = null;
             return;
         }
-        Collider collider = g.GetComponent<Collider>();
-        if (collider != null && !collider.enabled)
+        Scene.Button b = Find(name, say);
+        if (b == null) return;
+        if (string.IsNullOrEmpty(b.release))
         {
-            say(name + " does not take clicks now");
+            say(name + " is tapped, not held: click " + name);
             return;
         }
-        foreach (MonoBehaviour b in Targets(g))
-        {
-            MethodInfo m = Clickable(b).Where(x => x.Name == method).OrderBy(x => x.GetParameters().Length == (arg == null ? 0 : 1) ? 0 : 1).FirstOrDefault();
-            if (m == null) continue;
-            ParameterInfo[] ps = m.GetParameters();
-            object[] args = null;
-            try
-            {
-                if (ps.Length == 1)
-                {
-                    args = new[] { arg == null ? ps[0].HasDefaultValue ? ps[0].DefaultValue : null : Convert(arg, ps[0].ParameterType) };
-                }
-                m.Invoke(b, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                say("error in " + b.GetType().Name + "." + method + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
-            }
-            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException)
-            {
-                say("bad argument " + arg + " for " + b.GetType().Name + "." + method);
-            }
-            return;
-        }
-        say(name + " has no method " + method + "; it has: " + string.Join(", ", Targets(g).SelectMany(Clickable).Select(x => x.Name).Distinct()));
+        Call(b, b.method, null, say);
+        held = b;
     }
 
-    static object Convert(string arg, Type type)
+    static void Call(Scene.Button b, string method, string arg, Action<string> say)
     {
-        if (type.IsEnum) return Enum.Parse(type, arg, true);
-        if (type == typeof(object)) return int.TryParse(arg, out int i) ? i : float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : arg;
-        return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        MethodInfo m = b.target.GetType().GetMethods(Methods).First(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+        try
+        {
+            m.Invoke(b.target, arg == null ? null : new object[] { int.Parse(arg) });
+        }
+        catch (TargetInvocationException e)
+        {
+            say("error in " + b.target.GetType().Name + "." + method + ": " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+        }
     }
 
     static void Show(Action<string> say)
@@ -157,9 +160,8 @@ public static class Commands
             UISprite bar = g.GetComponent<UISprite>();
             if (bar != null && bar.fillAmount < 1) say(PathOf(g) + ": " + Mathf.RoundToInt(bar.fillAmount * 100) + "%");
         }
-        IEnumerable<string> names = active.Where(g => !InFight(g) && Targets(g).Any(b => b != null && Clickable(b).Any(m => m.IsPublic))).GroupBy(g => g.name)
-            .Select(x => x.Count() > 1 ? x.Key + " x" + x.Count() : x.Key);
-        say("clickable: " + string.Join(", ", names));
+        IEnumerable<string> names = Buttons().GroupBy(b => b.name).Select(x => x.Key + (x.First().rows != null ? " ROW" : "") + (x.Count() > 1 ? " x" + x.Count() : ""));
+        say("buttons: " + string.Join(", ", names));
     }
 
     static IEnumerable<GameObject> Tree(GameObject g)
@@ -169,12 +171,6 @@ public static class Commands
         {
             foreach (GameObject c in Tree(g.transform.GetChild(i).gameObject)) yield return c;
         }
-    }
-
-    static bool InFight(GameObject g)
-    {
-        GameObject root = g.transform.root.gameObject;
-        return root.GetComponent<CharacterInformation>() || root.GetComponent<Map>() || root.GetComponent<Weapon>() || root.GetComponent<Bullet>() || root.GetComponent<BombCrate>() || root.GetComponent<Camera>();
     }
 
     /// <summary>

@@ -13,12 +13,16 @@ using Object = UnityEngine.Object;
 public class Scene
 {
     /// <summary>
-    /// A button's click target, as NGUI's button sends its click to a script elsewhere (even on a
-    /// closed panel).
+    /// A button as NGUI's onClick holds it: the script it calls (even on a closed panel) and the
+    /// method's name. A held button calls release when let go; a button over rows passes the index
+    /// of the row tapped.
     /// </summary>
     public class Button : MonoBehaviour
     {
         public MonoBehaviour target;
+        public string method;
+        public string release;
+        public Transform rows;
     }
 
     public Game game;
@@ -101,23 +105,42 @@ public class Scene
         ShopItemUI shop = s.shopItemUI = Add<ShopItemUI>("ShopItemUI", ui, false);
         ShopItemPrefab row = Add<ShopItemPrefab>("ShopItem", null);
         Fill(row);
+        Wire(row.gameObject, row, "ClickItem");
         shop.shopItemPrefab = row;
         Host.Prefab(row.gameObject);
+        UISprite Tab(string name, string text, string method)
+        {
+            UISprite tab = Add<UISprite>(name, shop.transform);
+            Add<UILabel>("Label", tab.transform).text = text;
+            Wire(tab.gameObject, shop, method);
+            return tab;
+        }
+        shop.sprButtonPlayer = Tab("ButtonPlayer", "Player", "ShowPlayerData");
+        shop.sprButtonWeapons = Tab("ButtonWeapons", "Weapons", "ShowWeapons");
+        shop.sprButtonPowerUps = Tab("ButtonPowerUps", "Power-ups", "ShowPowerUps");
         Fill(shop, "groupBuy:buttonCoin,buttonInapp gridBuy=groupBuy groupBuy/buttonCoin:lbCoin groupBuy/buttonInapp:lbInapp groupUse:buttonUse " +
             "groupWeapon:sprDamage,sprROF,sprRecoil,lbAmmoCount,lbUpgradeDesc,lbLevel,groupUpgrade groupWeapon/groupUpgrade:buttonUpgrade,lbAddUpgrade " +
             "groupWeapon/groupUpgrade/buttonUpgrade:lbUpgradePrice groupPowerUp:lbAmount,lbDesc groupSpecialBundle:lbLongDesc scrollView:grid");
-        Add<UILabel>("Label", shop.sprButtonPlayer.transform).text = "Player";
-        Add<UILabel>("Label", shop.sprButtonWeapons.transform).text = "Weapons";
-        Add<UILabel>("Label", shop.sprButtonPowerUps.transform).text = "Power-ups";
         shop.buttonCoin.AddComponent<UISprite>();
         shop.buttonUpgrade.AddComponent<UISprite>();
-        foreach (GameObject b in new[] { shop.buttonCoin, shop.buttonInapp, shop.buttonUse, shop.buttonUpgrade }) Wire(b, shop);
+        Wire(shop.buttonCoin, shop, "BuyWithCoin");
+        Wire(shop.buttonInapp, shop, "BuyWithInapp");
+        Wire(shop.buttonUpgrade, shop, "UpgradeWeapon");
+        Wire(shop.buttonUse, shop, "EquipWeapon");
+        Wire(shop.transform, "ButtonVideoCoins", shop, "WatchVideoGet250Coins");
+        Wire(shop.transform, "ButtonClose", shop, "HideShop");
         Add<UILabel>("Label", shop.tip.transform).text = "Not enough coins";
         shop.tip.SetActive(false);
 
         OptionsUI options = s.optionsUI = Add<OptionsUI>("OptionsUI", ui, false);
         options.allLanguages = new[] { "English", "中文" };
-        Fill(options, "tweener=");
+        Wire(options.transform, "ButtonSound", options, "SoundButton");
+        Wire(options.transform, "ButtonMusic", options, "MusicButton");
+        Wire(options.transform, "ButtonPrevLanguage", options, "PrevLanguageButton");
+        Wire(options.transform, "ButtonNextLanguage", options, "NextLanguageButton");
+        Wire(options.transform, "ButtonMoreGames", options, "OnBtnClickMoreGame");
+        Wire(options.transform, "ButtonRestore", options, "RestorePurchaseButton");
+        Wire(options.transform, "ButtonClose", options, "ClickHide");
 
         DailyMissionUI missions = s.dailyMissionUI = Add<DailyMissionUI>("DailyMissionUI", ui, false);
         missions.controller = s.dailyMission;
@@ -127,14 +150,16 @@ public class Scene
             DailyMissionPrefab item = missions.items[i] = Add<DailyMissionPrefab>("Mission" + i, missions.transform);
             Fill(item, "sprButton:missionProgress");
             item.sprButton.gameObject.AddComponent<BoxCollider>();
-            Wire(item.sprButton.gameObject, item);
+            Wire(item.sprButton.gameObject, item, "CollectPrize");
         }
         Fill(missions, "tweener=");
+        Wire(missions.transform, "ButtonClose", missions, "Hide");
 
         DailyRewardUI reward = s.dailyRewardUI = Add<DailyRewardUI>("DailyRewardUI", ui);
         reward.rewards = new[] { 100, 200, 300, 400, 500, 600, 1000 };
         reward.rewardItems = UiPrefabs.DailyRewardRows(Go("Grid", reward.transform));
         Fill(reward, "tweener=");
+        Wire(reward.transform, "ButtonCollect", reward, "Collect");
 
         MenuUI menu = s.menuUI = Add<MenuUI>("MenuUI", ui);
         menu.shopItem = shop;
@@ -145,15 +170,15 @@ public class Scene
         menu.exitTweener.from = menu.confirmExit.transform.localScale = Vector3.zero;
         menu.exitTweener.enabled = false;
         Add<UILabel>("Label", menu.confirmExit.transform).text = "Exit the game?";
-        Wire(Add<UISprite>("ButtonYes", menu.confirmExit.transform).gameObject, menu);
-        Wire(Add<UISprite>("ButtonNo", menu.confirmExit.transform).gameObject, menu);
-        TweenPosition MenuButton(string name, string text, MonoBehaviour target)
+        Wire(menu.confirmExit.transform, "ButtonYes", menu, "Exit");
+        Wire(menu.confirmExit.transform, "ButtonNo", menu, "HideConfirmExit");
+        TweenPosition MenuButton(string name, string text, MonoBehaviour target, string method)
         {
             TweenPosition t = Add<TweenPosition>(name, menu.transform);
             t.gameObject.AddComponent<UILabel>().text = text;
             t.from = new Vector3(-600, 0, 0);
             t.duration = 0.5f;
-            Wire(t.gameObject, target);
+            Wire(t.gameObject, target, method);
             return t;
         }
 
@@ -183,9 +208,24 @@ public class Scene
             "panelPostGame/panelAdventure:lbKillA,lbTimeA,lbCoinA,lbWinOrLoose,buttonNextLevelA,x2CoinButtonA panelPostGame/panelAdventure/x2CoinButtonA:lbx2CoinA " +
             "pausePanel:sprSound,sprMusic,lbSound,lbMusic");
         ig.pausePanel.SetActive(false);
-        Wire(ig.x2CoinButton, ig);
-        Wire(ig.x2CoinButtonA, ig);
-        Wire(ig.buttonNextLevelA, ig);
+        Wire(ig.panelHowToPlay.transform, "ButtonPrev", ig, "PrevGuide");
+        Wire(ig.panelHowToPlay.transform, "ButtonNext", ig, "NextGuide");
+        Wire(ig.panelHowToPlay.transform, "ButtonPlay", ig, "ShowSelectWeapon");
+        Wire(ig.panelSelectWeapon.transform, "ButtonStart", ig, "StartPlayGame");
+        Wire(ig.x2CoinButton, ig, "x2Coin");
+        Wire(ig.x2CoinButtonA, ig, "x2Coin");
+        Wire(ig.buttonNextLevelA, ig, "NextLevel");
+        Wire(ig.panelPostGame.transform, "ButtonReplay", ig, "Replay");
+        Wire(ig.panelPostGame.transform, "ButtonMenu", ig, "ToMenu");
+        Wire(ig.pausePanel.transform, "ButtonReplay", ig, "Replay");
+        Wire(ig.pausePanel.transform, "ButtonMenu", ig, "ToMenu");
+        Wire(ig.pausePanel.transform, "ButtonSound", options, "SoundButton");
+        Wire(ig.pausePanel.transform, "ButtonMusic", options, "MusicButton");
+        options.sprSound2 = ig.sprSound;
+        options.lbSound2 = ig.lbSound;
+        options.sprMusic2 = ig.sprMusic;
+        options.lbMusic2 = ig.lbMusic;
+        Fill(options, "tweener=");
 
         s.showDamage = Add<ShowDamage>("ShowDamage", ui);
         UILabel sample = Add<UILabel>("Damage", null);
@@ -207,10 +247,10 @@ public class Scene
         joy.joyBackground = joy.gameObject.AddComponent<Image>();
         joy.joyBase = Add<Image>("Base", joy.transform);
         joy.joyButton = Add<Image>("Button", joy.transform);
-        foreach (string b in new[] { "ButtonAttack", "ButtonHeal", "ButtonImmortal", "ButtonFreeze" })
-        {
-            Wire(Add<UISprite>(b, ctrl.transform).gameObject, ctrl);
-        }
+        Wire(Add<UISprite>("ButtonAttack", ctrl.transform).gameObject, ctrl, "OnHoldButtonAttack").release = "OnReleaseButtonAttack";
+        Wire(Add<UISprite>("ButtonHeal", ctrl.transform).gameObject, ctrl, "UseHealthPowerUp");
+        Wire(Add<UISprite>("ButtonImmortal", ctrl.transform).gameObject, ctrl, "UseImmoPowerUp");
+        Wire(Add<UISprite>("ButtonFreeze", ctrl.transform).gameObject, ctrl, "UseFreezePowerUp");
         Fill(ctrl, "ButtonAttack:punchIcon,shootIcon");
         ctrl.punchIcon.AddComponent<UILabel>().text = "punch";
         ctrl.shootIcon.AddComponent<UILabel>().text = "shoot";
@@ -235,17 +275,18 @@ public class Scene
         game.explodingBox = FightPrefabs.ExplodingBox();
         game.damageDisplay = s.showDamage;
         game.adventureUI = s.adventureUI;
-        game.buttonAdventure = MenuButton("ButtonAdventure", "Adventure", s.adventureUI);
-        game.buttonEndless = MenuButton("ButtonEndless", "Endless", menu);
-        game.buttonShop = MenuButton("ButtonShop", "Shop", menu);
-        game.buttonDailyMisson = MenuButton("ButtonDailyMission", "Daily missions", missions);
-        game.settingButton = MenuButton("ButtonSetting", "Options", options);
-        game.coinTween = MenuButton("ButtonCoin", "+", s.shopCoinUI);
-        game.exitTween = MenuButton("ButtonExit", "Exit", menu);
+        game.buttonAdventure = MenuButton("ButtonAdventure", "Adventure", s.adventureUI, "Show");
+        game.buttonEndless = MenuButton("ButtonEndless", "Endless", menu, "LoadEndless");
+        game.buttonShop = MenuButton("ButtonShop", "Shop", menu, "OpenShop");
+        game.buttonDailyMisson = MenuButton("ButtonDailyMission", "Daily missions", missions, "ShowPanel");
+        game.settingButton = MenuButton("ButtonOptions", "Options", options, "ClickShow");
+        game.coinTween = MenuButton("ButtonCoin", "+", s.shopCoinUI, "Show");
+        game.exitTween = MenuButton("ButtonExit", "Exit", menu, "ShowConfirmExit");
         game.pauseTweener = ig.pausePanel.AddComponent<TweenScale>();
         game.pauseTweener.from = Vector3.one * 0.5f;
         game.joystickObject = joy.gameObject;
-        Wire(Add<UISprite>("ButtonPause", inplay).gameObject, game);
+        Wire(Add<UISprite>("ButtonPause", inplay).gameObject, game, "PauseGame");
+        Wire(ig.pausePanel.transform, "ButtonResume", game, "ResumeGame");
 
         TweenAlpha notice = s.dailyMission.tweener = Add<TweenAlpha>("Notice", game.buttonDailyMisson.transform);
         notice.gameObject.AddComponent<UILabel>().text = "!";
@@ -272,9 +313,17 @@ public class Scene
         return t.gameObject.AddComponent<T>();
     }
 
-    static void Wire(GameObject go, MonoBehaviour target)
+    internal static Button Wire(GameObject go, MonoBehaviour target, string method)
     {
-        go.AddComponent<Button>().target = target;
+        Button button = go.AddComponent<Button>();
+        button.target = target;
+        button.method = method;
+        return button;
+    }
+
+    internal static Button Wire(Transform parent, string name, MonoBehaviour target, string method)
+    {
+        return Wire(Go(name, parent).gameObject, target, method);
     }
 
     static void Set(object target, string field, object value)

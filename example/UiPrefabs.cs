@@ -34,6 +34,9 @@ public static class UiPrefabs
         ui.gridChapters = Add<UIGrid>("Grid", ui.panelChapters.transform);
         ui.gridLevels = Add<UIGrid>("Grid", ui.panelLevels.transform);
         ui.lbChapterName = Label("Title", ui.panelLevels.transform);
+        Scene.Wire(ui.panelChapters, ui, "ShowChapter").rows = ui.gridChapters.transform;
+        Scene.Wire(ui.panelLevels, ui, "PlayLevel").rows = ui.gridLevels.transform;
+        Scene.Wire(ui.transform, "ButtonClose", ui, "Hide");
         ui.rowPrefab = Label("Row", null);
         Host.Prefab(ui.rowPrefab.gameObject);
         return ui;
@@ -59,6 +62,8 @@ public static class UiPrefabs
         ShopCoinPrefab row = Add<ShopCoinPrefab>("CoinPack", null);
         row.lbAmount = Label("Amount", row.transform);
         row.lbPrice = Label("Price", row.transform);
+        Scene.Wire(row.gameObject, row, "ClickItem");
+        Scene.Wire(ui.panel.transform, "ButtonClose", ui, "Hide");
         ui.itemPrefab = row;
         Host.Prefab(row.gameObject);
         ui.amounts = new[] { 1000, 5000, 12000, 30000 };
@@ -72,6 +77,8 @@ public static class UiPrefabs
         WatchVideoContinue ui = Add<WatchVideoContinue>("PanelWatchToContinue", parent);
         ui.panel = Go("Panel", ui.transform, false);
         ui.lbTitle = Label("Title", ui.panel.transform);
+        Scene.Wire(ui.panel.transform, "ButtonWatch", ui, "WatchAdsToRevive");
+        Scene.Wire(ui.panel.transform, "ButtonRefuse", ui, "Refuse");
         return ui;
     }
 
@@ -96,6 +103,7 @@ public static class UiPrefabs
         row.sprIcon = Add<UISprite>("Icon", row.transform);
         row.lbName = Label("Name", row.transform);
         row.usingObject = Label("Using", row.transform, "✔").gameObject;
+        Scene.Wire(row.gameObject, row, "ClickItem");
         Host.Prefab(row.gameObject);
         return row;
     }

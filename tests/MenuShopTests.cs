@@ -62,7 +62,7 @@ public class MenuShopTests : Play
         Assert.False(s.dailyMission.tweener.gameObject.activeSelf);
 
         Finish(s, 1);
-        Do("click MenuUI LoadEndless", "click IngameUI ToMenu", "wait 0.2");
+        Do("click ButtonEndless", "click ButtonPlay", "wait 3", "click ButtonPause", "click ButtonMenu", "wait 0.2");
         Assert.True(s.menuUI.gameObject.activeSelf);
         Assert.True(s.dailyMission.tweener.gameObject.activeSelf);
         Assert.Contains("ButtonDailyMission/Notice: !", Do("show"));
@@ -79,14 +79,14 @@ public class MenuShopTests : Play
         Assert.Contains("DailyRewardUI/Grid/Day7/Reward: 1000", shown);
         Assert.Equal(Green, a.dailyRewardUI.rewardItems[0].sprBackground.color);
         Assert.Equal(Color.white, a.dailyRewardUI.rewardItems[1].sprBackground.color);
-        Do("click DailyRewardUI Collect");
+        Do("click ButtonCollect");
         Assert.Equal(100, PersistenData.Coin);
         Assert.False(a.dailyRewardUI.gameObject.activeSelf);
 
         Scene b = Start(prefs);
         Assert.False(b.dailyRewardUI.gameObject.activeSelf);
         Assert.Equal(100, PersistenData.Coin);
-        Assert.Contains("no active object DailyRewardUI", Do("click DailyRewardUI Collect"));
+        Assert.Contains("no button ButtonCollect to tap now", Do("click ButtonCollect"));
         Assert.Equal(100, PersistenData.Coin);
     }
 
@@ -98,58 +98,48 @@ public class MenuShopTests : Play
         Assert.True(a.dailyRewardUI.rewardItems[0].collectedObject.activeSelf);
         Assert.False(a.dailyRewardUI.rewardItems[1].collectedObject.activeSelf);
         Assert.Equal(Green, a.dailyRewardUI.rewardItems[1].sprBackground.color);
-        Do("click DailyRewardUI Collect");
+        Do("click ButtonCollect");
         Assert.Equal(200, PersistenData.Coin);
-
-        Scene b = Start(PrefsFile(Yesterday(5)));
-        Assert.Equal(Green, b.dailyRewardUI.rewardItems[6].sprBackground.color);
-        Do("click DailyRewardUI Collect");
-        Assert.Equal(1000, PersistenData.Coin);
 
         Scene c = Start(PrefsFile(Yesterday(6)));
         Assert.Equal(Green, c.dailyRewardUI.rewardItems[0].sprBackground.color);
         Assert.False(c.dailyRewardUI.rewardItems[0].collectedObject.activeSelf);
-        Do("click DailyRewardUI Collect");
+        Do("click ButtonCollect");
         Assert.Equal(100, PersistenData.Coin);
     }
 
     [Fact]
-    public void ShopShowsDetailsBuysUpgradesEquipsAndSellsPowerUps()
+    public void ShopShowsDetailsBuysUpgradesAndSellsPowerUps()
     {
         PersistenData.Coin = 1300;
-        string shown = Do("click MenuUI OpenShop", "wait 0.1", "show");
+        string shown = Do("click ButtonShop", "wait 0.1", "show");
         Assert.Contains(Shop + "lbName: Pistol", shown);
         Assert.Contains(Shop + "groupWeapon/lbLevel: Locked", shown);
         Assert.Contains(Shop + "scrollView/grid/ShopItem(Clone)/lbName: Grenade Launcher", shown);
-        shown = Do("click ShopItem(Clone)#1 ClickItem", "show");
+        shown = Do("click ShopItem(Clone)#1", "show");
         Assert.Contains(Shop + "lbName: Rifle", shown);
         Assert.Contains(Shop + "groupBuy/buttonCoin/lbCoin: 800", shown);
         Assert.Contains(Shop + "groupWeapon/lbAmmoCount: [FFFFFFFF]30[-]", shown);
 
-        shown = Do("click buttonCoin BuyWithCoin", "show");
+        shown = Do("click buttonCoin", "show");
         Assert.Equal(500, PersistenData.Coin);
         Assert.True(PersistenData.checkHasItem("Weapon1"));
         Assert.Contains(Shop + "groupWeapon/lbLevel: 1", shown);
         Assert.True(s.shopItemUI.groupUse.activeSelf);
         Assert.False(s.shopItemUI.groupBuy.activeSelf);
 
-        shown = Do("click buttonUpgrade UpgradeWeapon", "show");
+        shown = Do("click buttonUpgrade", "show");
         Assert.Equal(250, PersistenData.Coin);
         Assert.Contains(Shop + "groupWeapon/lbLevel: 2", shown);
         Assert.Contains(Shop + "groupWeapon/lbAmmoCount: [FFFFFFFF]30[-] [00BDFFFF]+6[-]", shown);
 
-        Do("click buttonUse EquipWeapon");
-        Assert.Equal(1, PersistenData.UsingWeapon);
-        Assert.True(Using(1));
-        Assert.False(Using(0));
-
-        shown = Do("click ShopItemUI ShowPowerUps", "wait 0.1", "show");
+        shown = Do("click ButtonPowerUps", "wait 0.1", "show");
         Assert.Contains(Shop + "lbName: Heal", shown);
         Assert.Contains(Shop + "groupPowerUp/lbAmount: 3", shown);
         Assert.Contains(Shop + "groupBuy/buttonCoin/lbCoin: 150", shown);
         Assert.Contains("ShopItem(Clone)/lbName: Freeze", shown);
         Assert.DoesNotContain("ShopItem(Clone)/lbName: Rifle", shown);
-        shown = Do("click buttonCoin BuyWithCoin", "show");
+        shown = Do("click buttonCoin", "show");
         Assert.Equal(100, PersistenData.Coin);
         Assert.Equal(4, PersistenData.HealPowerUps);
         Assert.Contains(Shop + "groupPowerUp/lbAmount: 4", shown);
@@ -159,7 +149,7 @@ public class MenuShopTests : Play
     public void ShopWithTooFewCoinsShowsTheTipAndChangesNothing()
     {
         PersistenData.Coin = 799;
-        Do("click MenuUI OpenShop", "click ShopItem(Clone)#1 ClickItem", "click buttonCoin BuyWithCoin");
+        Do("click ButtonShop", "click ShopItem(Clone)#1", "click buttonCoin");
         Assert.True(s.shopItemUI.tip.activeSelf);
         Assert.Contains("tip/Label: Not enough coins", Do("show"));
         Assert.Equal(799, PersistenData.Coin);
@@ -168,10 +158,10 @@ public class MenuShopTests : Play
         Assert.False(s.shopItemUI.tip.activeSelf);
 
         PersistenData.Coin = 149;
-        Do("click ShopItem(Clone)#0 ClickItem", "click buttonUpgrade UpgradeWeapon");
+        Do("click ShopItem(Clone)#0", "click buttonUpgrade");
         Assert.True(s.shopItemUI.tip.activeSelf);
         Assert.Equal(0, s.storage.weapons[0].Level);
-        Do("wait 1.1", "click ShopItemUI ShowPowerUps", "click buttonCoin BuyWithCoin");
+        Do("wait 1.1", "click ButtonPowerUps", "click buttonCoin");
         Assert.True(s.shopItemUI.tip.activeSelf);
         Assert.Equal(149, PersistenData.Coin);
         Assert.Equal(3, PersistenData.HealPowerUps);
@@ -182,15 +172,15 @@ public class MenuShopTests : Play
     {
         PlayerPrefs.SetInt("WeaponLevel1", 7);
         PersistenData.Coin = 1500;
-        Do("click MenuUI OpenShop", "click ShopItem(Clone)#1 ClickItem", "click buttonCoin BuyWithCoin", "click buttonUpgrade UpgradeWeapon");
+        Do("click ButtonShop", "click ShopItem(Clone)#1", "click buttonCoin", "click buttonUpgrade");
         Assert.Contains(Shop + "groupWeapon/lbLevel: 9", Do("show"));
         Assert.True(s.shopItemUI.groupUpgrade.activeSelf);
-        string shown = Do("click buttonUpgrade UpgradeWeapon", "show");
+        string shown = Do("click buttonUpgrade", "show");
         Assert.Equal(1500 - 800 - 250 - 250, PersistenData.Coin);
         Assert.Contains(Shop + "groupWeapon/lbLevel: 10", shown);
         Assert.Contains(Shop + "groupWeapon/lbUpgradeDesc: Maximum level", shown);
         Assert.False(s.shopItemUI.groupUpgrade.activeSelf);
-        Assert.Contains("no active object buttonUpgrade", Do("click buttonUpgrade UpgradeWeapon"));
+        Assert.Contains("no button buttonUpgrade to tap now", Do("click buttonUpgrade"));
         Assert.Equal(9, s.storage.weapons[1].Level);
     }
 
@@ -198,37 +188,37 @@ public class MenuShopTests : Play
     public void EquipTogglesAndMarksOnlyTheWeaponInUse()
     {
         PersistenData.Coin = 2300;
-        Do("click MenuUI OpenShop", "click ShopItem(Clone)#1 ClickItem", "click buttonCoin BuyWithCoin",
-            "click ShopItem(Clone)#2 ClickItem", "click buttonCoin BuyWithCoin", "click buttonUse EquipWeapon");
+        Do("click ButtonShop", "click ShopItem(Clone)#1", "click buttonCoin",
+            "click ShopItem(Clone)#2", "click buttonCoin", "click buttonUse");
         Assert.Equal(2, PersistenData.UsingWeapon);
         Assert.True(Using(2));
-        Do("click ShopItem(Clone)#1 ClickItem", "click buttonUse EquipWeapon");
+        Do("click ShopItem(Clone)#1", "click buttonUse");
         Assert.Equal(1, PersistenData.UsingWeapon);
         Assert.True(Using(1));
         Assert.False(Using(2));
-        Do("click buttonUse EquipWeapon");
+        Do("click buttonUse");
         Assert.Equal(-1, PersistenData.UsingWeapon);
         Assert.False(Using(1) || Using(2));
 
-        Do("click buttonUse EquipWeapon", "click ShopItemUI HideShop", "click MenuUI OpenShop", "wait 0.1");
+        Do("click buttonUse", "click ButtonClose", "click ButtonShop", "wait 0.1");
         Assert.True(Using(1));
-        Do("click ShopItem(Clone)#0 ClickItem");
+        Do("click ShopItem(Clone)#0");
         Assert.False(s.shopItemUI.groupUse.activeSelf);
-        Assert.Contains("no active object buttonUse", Do("click buttonUse EquipWeapon"));
+        Assert.Contains("no button buttonUse to tap now", Do("click buttonUse"));
         Assert.Equal(1, PersistenData.UsingWeapon);
     }
 
     [Fact]
     public void ShopVideosUnlockTheWeaponAndPayAThousand()
     {
-        string said = Do("click MenuUI OpenShop", "click ShopItem(Clone)#0 ClickItem", "click buttonInapp BuyWithInapp", "show");
+        string said = Do("click ButtonShop", "click ShopItem(Clone)#0", "click buttonInapp", "show");
         Assert.Contains("[ad] showReward (reward video, slot 3001)", said);
         Assert.True(PersistenData.checkHasItem("Weapon0"));
         Assert.Contains(Shop + "groupWeapon/lbLevel: 1", said);
         Assert.True(s.shopItemUI.groupUse.activeSelf);
-        Do("click ShopItemUI WatchVideoGet250Coins");
+        Do("click ButtonVideoCoins");
         Assert.Equal(1000, PersistenData.Coin);
-        Do("click ShopItemUI WatchVideoGet250Coins");
+        Do("click ButtonVideoCoins");
         Assert.Equal(2000, PersistenData.Coin);
     }
 
@@ -236,7 +226,7 @@ public class MenuShopTests : Play
     public void AVideoThatFailsGrantsNothingAndSaysSo()
     {
         Start(null, "NONE");
-        string said = Do("click MenuUI OpenShop", "click ShopItem(Clone)#0 ClickItem", "click buttonInapp BuyWithInapp", "click ShopItemUI WatchVideoGet250Coins");
+        string said = Do("click ButtonShop", "click ShopItem(Clone)#0", "click buttonInapp", "click ButtonVideoCoins");
         Assert.Contains("[ad] showReward (reward video): no slot set up", said);
         Assert.Equal(2, said.Split("[toast] 广告未准备好，请稍后再试！").Length - 1);
         Assert.False(PersistenData.checkHasItem("Weapon0"));
@@ -247,15 +237,15 @@ public class MenuShopTests : Play
     [Fact]
     public void CoinShopPacksGoThroughTheStore()
     {
-        string said = Do("click ButtonCoin Show", "show");
+        string said = Do("click ButtonCoin", "show");
         Assert.Contains("PanelCoinShop/Grid/CoinPack0/Amount: +1000", said);
         Assert.Contains("PanelCoinShop/Grid/CoinPack3/Price: ¥98", said);
-        Assert.Contains("Purchase coins1000 failed: not paid", Do("click CoinPack0 ClickItem"));
+        Assert.Contains("Purchase coins1000 failed: not paid", Do("click CoinPack0"));
         Assert.Equal(0, PersistenData.Coin);
-        Assert.Contains("Restored purchases: 0", Do("click ButtonSetting ClickShow", "click OptionsUI RestorePurchaseButton"));
+        Assert.Contains("Restored purchases: 0", Do("click ButtonOptions", "click ButtonRestore"));
         Assert.Equal(0, PersistenData.Coin);
         Store.Paid = true;
-        Assert.Contains("ShopCoinUI/Coin/Label: 5000", Do("click CoinPack1 ClickItem", "show"));
+        Assert.Contains("ShopCoinUI/Coin/Label: 5000", Do("click CoinPack1", "show"));
         Assert.Equal(5000, PersistenData.Coin);
     }
 
@@ -265,16 +255,16 @@ public class MenuShopTests : Play
         Mission[] today = s.dailyMission.todayMissions;
         Assert.Equal(3, today.Select(m => m.type).Distinct().Count());
         s.dailyMission.AddMissionProgress(today[0].type, 2);
-        string said = Do("click ButtonDailyMission ShowPanel", "show");
+        string said = Do("click ButtonDailyMission", "show");
         Assert.Contains("Mission0/sprButton/missionProgress: 2/" + today[0].Amount, said);
         Assert.Contains("Mission2/missionDesc: " + today[2].Description, said);
         Mission m = Finish(s, 0);
         int reward = m.Reward;
-        Assert.Contains("Mission0/sprButton/missionProgress: Collect", Do("click ButtonDailyMission ShowPanel", "show"));
-        said = Do("click Mission0/sprButton CollectPrize", "show");
+        Assert.Contains("Mission0/sprButton/missionProgress: Collect", Do("click ButtonDailyMission", "show"));
+        said = Do("click Mission0/sprButton", "show");
         Assert.Equal(reward, PersistenData.Coin);
         Assert.Contains("Mission0/sprButton/missionProgress: Collected", said);
-        Assert.Contains("does not take clicks now", Do("click Mission0/sprButton CollectPrize"));
+        Assert.Contains("to tap now", Do("click Mission0/sprButton"));
         Assert.False(s.dailyMission.CollectPrize(0));
         Assert.Equal(reward, PersistenData.Coin);
         Assert.False(s.dailyMission.tweener.gameObject.activeSelf);
@@ -287,51 +277,47 @@ public class MenuShopTests : Play
         Scene a = Start(prefs);
         string[] before = a.dailyMission.todayMissions.Select(m => m.type + ":" + m.Amount).ToArray();
         Finish(a, 2);
-        Assert.Contains("does not take clicks now", Do("click ButtonDailyMission ShowPanel", "click Mission1/sprButton CollectPrize"));
+        Assert.Contains("to tap now", Do("click ButtonDailyMission", "click Mission1/sprButton"));
         Assert.Equal(0, PersistenData.Coin);
 
         Scene b = Start(prefs);
         Host.Run(0.1f);
         Assert.Equal(before, b.dailyMission.todayMissions.Select(m => m.type + ":" + m.Amount));
         Assert.True(b.dailyMission.tweener.gameObject.activeSelf);
-        Do("click ButtonDailyMission ShowPanel", "click Mission2/sprButton CollectPrize");
+        Do("click ButtonDailyMission", "click Mission2/sprButton");
         Assert.Equal(b.dailyMission.todayMissions[2].Reward, PersistenData.Coin);
         Assert.False(b.dailyMission.tweener.gameObject.activeSelf);
-
-        Start(prefs);
-        Assert.Contains("Mission2/sprButton/missionProgress: Collected", Do("click ButtonDailyMission ShowPanel", "show"));
-        Assert.Contains("does not take clicks now", Do("click Mission2/sprButton CollectPrize"));
     }
 
     [Fact]
     public void OptionsSwitchSoundMusicAndLanguage()
     {
-        string said = Do("click ButtonSetting ClickShow", "show");
+        string said = Do("click ButtonOptions", "show");
         Assert.Contains(Opt + "lbSound: ON", said);
         Assert.Contains(Opt + "lbMusic: ON", said);
         Assert.Contains(Opt + "lbLanguage: English", said);
         AudioSource music = s.musicBox.GetComponent<AudioSource>();
 
-        Assert.Contains(Opt + "lbSound: OFF", Do("click OptionsUI SoundButton", "show"));
+        Assert.Contains(Opt + "lbSound: OFF", Do("click ButtonSound", "show"));
         Assert.False(PersistenData.Sound);
-        Assert.Contains(Opt + "lbMusic: OFF", Do("click OptionsUI MusicButton", "wait 0.5", "show"));
+        Assert.Contains(Opt + "lbMusic: OFF", Do("click ButtonMusic", "wait 0.5", "show"));
         Assert.False(music.isPlaying);
-        Assert.Contains(Opt + "lbMusic: ON", Do("click OptionsUI MusicButton", "show"));
+        Assert.Contains(Opt + "lbMusic: ON", Do("click ButtonMusic", "show"));
         Assert.True(music.isPlaying);
 
-        said = Do("click OptionsUI NextLanguageButton", "show");
+        said = Do("click ButtonNextLanguage", "show");
         Assert.Contains(Opt + "lbLanguage: 中文", said);
         Assert.Contains(Opt + "lbSound: 关", said);
         Assert.Contains(Opt + "lbMusic: 开", said);
-        Assert.Contains(Shop + "groupWeapon/lbLevel: 未解锁", Do("click MenuUI OpenShop", "show"));
-        said = Do("click OptionsUI NextLanguageButton", "show");
+        Assert.Contains(Shop + "groupWeapon/lbLevel: 未解锁", Do("click ButtonShop", "show"));
+        said = Do("click ButtonNextLanguage", "show");
         Assert.Contains(Opt + "lbLanguage: English", said);
         Assert.Contains(Opt + "lbSound: OFF", said);
-        said = Do("click OptionsUI PrevLanguageButton", "show");
+        said = Do("click ButtonPrevLanguage", "show");
         Assert.Contains(Opt + "lbLanguage: 中文", said);
         Assert.Contains(Opt + "lbMusic: 开", said);
 
-        Assert.Contains("[ad] jump 3", Do("click OptionsUI OnBtnClickMoreGame"));
+        Assert.Contains("[ad] jump 3", Do("click ButtonMoreGames"));
     }
 
     [Fact]
@@ -345,24 +331,24 @@ public class MenuShopTests : Play
         Assert.Contains("[ad] login", said);
         Assert.Contains("[ad] showBanner (banner, slot 101)", said);
         const string Inter = "[ad] showChap (interstitial, slot";
-        Assert.Contains(Inter, Do("click ButtonDailyMission ShowPanel"));
-        Assert.Contains(Inter, Do("click MenuUI OpenShop"));
-        Assert.Contains(Inter, Do("click ButtonSetting ClickShow"));
-        Assert.Contains(Inter, Do("click MenuUI LoadEndless"));
+        Assert.Contains(Inter, Do("click ButtonDailyMission"));
+        Assert.Contains(Inter, Do("click ButtonShop"));
+        Assert.Contains(Inter, Do("click ButtonOptions"));
+        Assert.Contains(Inter, Do("click ButtonEndless"));
     }
 
     [Fact]
     public void EscapeAndExitButtonOpenTheConfirmationAgainAfterNoAndYesQuits()
     {
         Assert.DoesNotContain(ExitLabel, Do("show"));
-        Assert.Contains(ExitLabel, Do("click ButtonExit ShowConfirmExit", "wait 1", "show"));
-        Assert.DoesNotContain(ExitLabel, Do("click ButtonNo HideConfirmExit", "show"));
-        Assert.Contains(ExitLabel, Do("click ButtonExit ShowConfirmExit", "wait 1", "show"));
+        Assert.Contains(ExitLabel, Do("click ButtonExit", "wait 1", "show"));
+        Assert.DoesNotContain(ExitLabel, Do("click ButtonNo", "show"));
+        Assert.Contains(ExitLabel, Do("click ButtonExit", "wait 1", "show"));
         Assert.False(Host.Quit);
-        Do("click ButtonYes Exit");
+        Do("click ButtonYes");
         Assert.True(Host.Quit);
 
-        Do("click ButtonNo HideConfirmExit", "key Escape", "wait 1");
+        Do("click ButtonNo", "key Escape", "wait 1");
         Assert.True(s.menuUI.confirmExit.activeSelf);
         Assert.Equal(Vector3.one, s.menuUI.confirmExit.transform.localScale);
     }

@@ -13,7 +13,7 @@ public class PlayTests : Play
     int MapId => ((Map)F(s.game, "playingMap")).id;
     bool Shown(GameObject g) => g.activeInHierarchy;
 
-    void Fight(string start = "click MenuUI LoadEndless") => Do(start, "click IngameUI ShowSelectWeapon", "wait 3");
+    void Fight(string start = "click ButtonEndless") => Do(start, "click ButtonPlay", "wait 3");
 
     void Near(int i, float dz)
     {
@@ -22,7 +22,7 @@ public class PlayTests : Play
         Do("wait 0.1");
     }
 
-    void Attack(float seconds) => Do("click Controller OnHoldButtonAttack", "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "click Controller OnReleaseButtonAttack");
+    void Attack(float seconds) => Do("hold ButtonAttack", "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture), "hold");
 
     void KillPlayer() => H(0).TakeDamage(10000, P(1));
 
@@ -30,18 +30,18 @@ public class PlayTests : Play
     {
         Do("key H", "wait 4.7");
         KillPlayer();
-        return Do("wait 0.6", "click PanelWatchToContinue Refuse", "wait 2.6", "show");
+        return Do("wait 0.6", "click ButtonRefuse", "wait 2.6", "show");
     }
 
     [Fact]
     public void EndlessCountsDownSendsWavesAndEndsWithStats()
     {
-        Do("click MenuUI LoadEndless", "click IngameUI NextGuide");
+        Do("click ButtonEndless", "click ButtonNext");
         Assert.Equal("Guide2", s.ingameUI.center.centeredObject.name);
-        Do("click IngameUI PrevGuide", "click IngameUI PrevGuide");
+        Do("click ButtonPrev", "click ButtonPrev");
         Assert.Equal("Guide3", s.ingameUI.center.centeredObject.name);
 
-        Assert.Contains("panelInplay/lbTime: 3", Do("click IngameUI ShowSelectWeapon", "show"));
+        Assert.Contains("panelInplay/lbTime: 3", Do("click ButtonPlay", "show"));
         Assert.True(P(1).isFrozen);
         Assert.Contains("panelInplay/lbTime: 2", Do("wait 0.75", "show"));
         Assert.Contains("panelInplay/lbTime: FIGHT!", Do("wait 1.5", "show"));
@@ -60,7 +60,7 @@ public class PlayTests : Play
 
         KillPlayer();
         Assert.Contains("PanelWatchToContinue/Panel/Title: Watch a video to revive?", Do("wait 0.6", "show"));
-        Assert.Contains("lbTime: Game over", Do("click PanelWatchToContinue Refuse", "show"));
+        Assert.Contains("lbTime: Game over", Do("click ButtonRefuse", "show"));
         o = Do("wait 2.6", "show");
         Assert.Contains("panelEndless/lbKill: 3", o);
         Assert.Contains("panelEndless/lbHeadShot: 0", o);
@@ -79,7 +79,7 @@ public class PlayTests : Play
         Do("wait 0.6");
         Assert.True(Shown(s.watchVideo.panel));
         Assert.All(s.game.players, c => Assert.True(c.isFrozen));
-        Assert.Contains("showReward", Do("click PanelWatchToContinue WatchAdsToRevive", "wait 0.1"));
+        Assert.Contains("showReward", Do("click ButtonWatch", "wait 0.1"));
         Assert.False(Shown(s.watchVideo.panel));
         Assert.True(P(0).isAlive && H(0).health == 240 && !P(1).isFrozen);
         Assert.Equal(0, H(0).TakeDamage(500, P(1)));
@@ -100,7 +100,7 @@ public class PlayTests : Play
         Fight();
         Assert.Contains("x2CoinButton/lbx2Coin: +800", EndEndless());
         Assert.Equal(160, PersistenData.Coin);
-        Assert.Contains("showReward", Do("click x2CoinButton x2Coin", "wait 0.1"));
+        Assert.Contains("showReward", Do("click x2CoinButton", "wait 0.1"));
         Assert.Equal(960, PersistenData.Coin);
         Assert.False(Shown(s.ingameUI.x2CoinButton));
     }
@@ -109,7 +109,7 @@ public class PlayTests : Play
     public void ReplayRefillsTheMapRotationOnce()
     {
         Fight();
-        Do("click ButtonPause PauseGame", "click IngameUI Replay", "click IngameUI Replay");
+        Do("click ButtonPause", "click ButtonReplay", "click ButtonPlay", "wait 3", "click ButtonPause", "click ButtonReplay");
         var session = F(s.game, "gameSession");
         Assert.Equal(new[] { 0, 1, 2 }, ((List<int>)F(session, "availableMapIDs")).OrderBy(x => x).ToArray());
     }
@@ -117,16 +117,16 @@ public class PlayTests : Play
     [Fact]
     public void AdventureLevelsStarsLocksAndWin()
     {
-        string o = Do("click ButtonAdventure Show", "show");
+        string o = Do("click ButtonAdventure", "show");
         Assert.Contains("Chapter0: Training Yard  ★0/12", o);
         Assert.Contains("Chapter1: Dark Forest  Locked - Needs 6 stars", o);
-        o = Do("click PanelAdventure ShowChapter 0", "show");
+        o = Do("click Chapters 0", "show");
         Assert.Contains("Level0: Level 1  ☆☆☆", o);
         Assert.Contains("Level1: Level 2  Locked", o);
-        Do("click PanelAdventure PlayLevel 1");
+        Do("click Levels 1");
         Assert.False(s.game.inGameplay);
 
-        Fight("click PanelAdventure PlayLevel 0");
+        Fight("click Levels 0");
         Assert.Equal(0, MapId);
         Assert.Contains("lbWaveName: Training Yard-Level 1", Do("show"));
         o = Do("key H", "wait 2.6", "show");
@@ -137,10 +137,10 @@ public class PlayTests : Play
         Assert.Equal(new[] { 3, 0, -1 }, PersistenData.GetAdventureStars(0).Take(3));
         Assert.True(Shown(s.ingameUI.buttonNextLevelA));
 
-        Fight("click buttonNextLevelA NextLevel");
+        Fight("click buttonNextLevelA");
         Assert.Equal(1, MapId);
         Assert.Contains("lbWaveName: Training Yard-Level 2", Do("show"));
-        o = Do("click IngameUI ToMenu", "click ButtonAdventure Show", "click PanelAdventure ShowChapter 0", "show");
+        o = Do("click ButtonPause", "click ButtonMenu", "click ButtonAdventure", "click Chapters 0", "show");
         Assert.Contains("Level0: Level 1  ★★★", o);
         Assert.Contains("Level1: Level 2  ☆☆☆", o);
     }
@@ -148,10 +148,10 @@ public class PlayTests : Play
     [Fact]
     public void AdventureLossPaysNothingAndKeepsLocks()
     {
-        Do("click ButtonAdventure Show", "click PanelAdventure ShowChapter 0");
-        Fight("click PanelAdventure PlayLevel 0");
+        Do("click ButtonAdventure", "click Chapters 0");
+        Fight("click Levels 0");
         KillPlayer();
-        string o = Do("wait 0.6", "click PanelWatchToContinue Refuse", "wait 2.6", "show");
+        string o = Do("wait 0.6", "click ButtonRefuse", "wait 2.6", "show");
         Assert.Contains("lbWinOrLoose: You lose!", o);
         Assert.Contains("panelAdventure/lbCoinA: 0", o);
         Assert.Equal(0, PersistenData.Coin);
@@ -165,8 +165,8 @@ public class PlayTests : Play
     {
         s.game.AllowComputer = false;
         Random.InitState(1);
-        Do("click ButtonAdventure Show", "click PanelAdventure ShowChapter 0");
-        Fight("click PanelAdventure PlayLevel 0");
+        Do("click ButtonAdventure", "click Chapters 0");
+        Fight("click Levels 0");
         Assert.Contains("panelAdventure/lbCoinA: 125", Do("wait 22.2", "key H", "wait 2.6", "show"));
         Assert.Equal(30 * 3 + 35, PersistenData.Coin);
     }
@@ -177,14 +177,14 @@ public class PlayTests : Play
     public void LastLevelOpensNextChapterOnlyWithEnoughStars(int third, bool opens)
     {
         foreach (var (level, star) in new[] { (0, 1), (1, 1), (2, third), (3, 0) }) PersistenData.SetLevelStar(0, level, star);
-        Do("click ButtonAdventure Show", "click PanelAdventure ShowChapter 0");
-        Fight("click PanelAdventure PlayLevel 3");
+        Do("click ButtonAdventure", "click Chapters 0");
+        Fight("click Levels 3");
         Do("key H", "wait 2.6");
         Assert.Equal(opens ? 0 : -1, PersistenData.GetAdventureStars(1)[0]);
         Assert.Equal(opens, Shown(s.ingameUI.buttonNextLevelA));
         if (opens)
         {
-            Fight("click buttonNextLevelA NextLevel");
+            Fight("click buttonNextLevelA");
             Assert.Contains("lbWaveName: Dark Forest-Level 1", Do("show"));
         }
     }
@@ -217,7 +217,7 @@ public class PlayTests : Play
     {
         s.game.AllowComputer = false;
         PersistenData.addNewPurchaseData(ShopItemType.Weapon + "0");
-        Do("click MenuUI LoadEndless", "click IngameUI ShowSelectWeapon", "click Weapon0 ClickItem", "click IngameUI StartPlayGame", "wait 3");
+        Do("click ButtonEndless", "click ButtonPlay", "click Weapon0 ", "click ButtonStart", "wait 3");
         Weapon pistol = Fists(0).weapon;
         Assert.Equal(12, pistol.ammo);
         Near(1, 3f);
@@ -258,7 +258,7 @@ public class PlayTests : Play
     {
         s.game.AllowComputer = false;
         PersistenData.addNewPurchaseData(ShopItemType.Weapon + "2");
-        Do("click MenuUI LoadEndless", "click IngameUI ShowSelectWeapon", "click Weapon2 ClickItem", "click IngameUI StartPlayGame", "wait 3");
+        Do("click ButtonEndless", "click ButtonPlay", "click Weapon2 ", "click ButtonStart", "wait 3");
         Assert.Equal("Grenade Launcher", Fists(0).weapon.itemName);
         Vector3 camera = s.mainCamera.transform.localPosition;
         Near(1, 2f);
@@ -277,15 +277,15 @@ public class PlayTests : Play
     {
         Fight();
         H(0).TakeDamage(100, P(1));
-        Assert.Contains("Heal/Count: 2", Do("click ButtonHeal UseHealthPowerUp", "show"));
+        Assert.Contains("Heal/Count: 2", Do("click ButtonHeal", "show"));
         Assert.Equal(240, H(0).health);
 
-        Assert.Contains("Immortal/Count: 2", Do("click ButtonImmortal UseImmoPowerUp", "show"));
+        Assert.Contains("Immortal/Count: 2", Do("click ButtonImmortal", "show"));
         Assert.Equal(0, H(0).TakeDamage(100, P(1)));
         Do("wait 5");
         Assert.True(H(0).TakeDamage(100, P(1)) > 0);
 
-        Assert.Contains("Freeze/Count: 2", Do("click ButtonFreeze UseFreezePowerUp", "show"));
+        Assert.Contains("Freeze/Count: 2", Do("click ButtonFreeze", "show"));
         Vector3 z = P(1).mainRig.position;
         Do("wait 1");
         Assert.True(P(1).isFrozen && P(2).isFrozen && P(3).isFrozen && !P(0).isFrozen);
@@ -293,11 +293,11 @@ public class PlayTests : Play
         Do("wait 2.1");
         Assert.False(P(1).isFrozen);
 
-        Do("click ButtonHeal UseHealthPowerUp", "click ButtonHeal UseHealthPowerUp");
+        Do("click ButtonHeal", "click ButtonHeal");
         Assert.DoesNotContain("Heal/Count", Do("show"));
         Assert.Equal(0, PersistenData.HealPowerUps);
         H(0).TakeDamage(100, P(1));
-        Do("click ButtonHeal UseHealthPowerUp");
+        Do("click ButtonHeal");
         Assert.Equal(0, PersistenData.HealPowerUps);
         Assert.True(H(0).health < 240);
     }
@@ -306,10 +306,10 @@ public class PlayTests : Play
     public void UsedUpPowerUpShowsAgainWhenBought()
     {
         Fight();
-        Do("click ButtonHeal UseHealthPowerUp", "click ButtonHeal UseHealthPowerUp", "click ButtonHeal UseHealthPowerUp");
+        Do("click ButtonHeal", "click ButtonHeal", "click ButtonHeal");
         Assert.DoesNotContain("Heal/Count", Do("show"));
         PersistenData.Coin = 150;
-        Do("click IngameUI ToMenu", "click MenuUI OpenShop", "click ShopItemUI ShowPowerUps", "click buttonCoin BuyWithCoin", "click ShopItemUI HideShop");
+        Do("click ButtonPause", "click ButtonMenu", "click ButtonShop", "click ButtonPowerUps", "click buttonCoin", "click ButtonClose");
         Assert.Equal(1, PersistenData.HealPowerUps);
         Fight();
         Assert.Contains("gridPowerUps/Heal/Count: 1", Do("show"));
@@ -319,25 +319,29 @@ public class PlayTests : Play
     public void PauseResumeReplayAndBackToMenu()
     {
         Fight();
-        string o = Do("click ButtonPause PauseGame", "show");
+        string o = Do("click ButtonPause", "show");
         Assert.Contains("pausePanel/lbSound: ON", o);
+        o = Do("click ButtonSound", "click ButtonMusic", "show");
+        Assert.Contains("pausePanel/lbSound: OFF", o);
+        Assert.Contains("pausePanel/lbMusic: OFF", o);
+        Assert.False(PersistenData.Sound || PersistenData.Music);
         Assert.Equal(0, Time.timeScale);
         float t = Time.time;
         Do("wait 1");
         Assert.Equal(t, Time.time);
-        Do("click Game ResumeGame");
+        Do("click ButtonResume");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Shown(s.ingameUI.pausePanel));
         Assert.True(Time.time > t);
 
         CharacterInformation old = P(0);
-        Do("key H", "wait 0.5", "click ButtonPause PauseGame", "click IngameUI Replay");
+        Do("key H", "wait 0.5", "click ButtonPause", "click ButtonReplay");
         Assert.True(old == null && P(0).isAlive);
         Assert.Equal(1, Time.timeScale);
         Assert.True(Shown(s.ingameUI.panelHowToPlay));
-        Assert.Contains("lbWaveName: 第1 wave", Do("click IngameUI ShowSelectWeapon", "wait 3", "show"));
+        Assert.Contains("lbWaveName: 第1 wave", Do("click ButtonPlay", "wait 3", "show"));
 
-        o = Do("click IngameUI ToMenu", "wait 1", "show");
+        o = Do("click ButtonPause", "click ButtonMenu", "wait 1", "show");
         Assert.Contains("MenuUI/ButtonEndless: Endless", o);
         Assert.False(Shown(s.ingameUI.gameObject));
         Assert.False(s.game.inGameplay);
@@ -361,17 +365,17 @@ public class PlayTests : Play
     public void ChosenWeaponHandedInFirstWaveOnlyAndBackpackShowsOwned()
     {
         PersistenData.addNewPurchaseData(ShopItemType.Weapon + "1");
-        string o = Do("click MenuUI LoadEndless", "click IngameUI ShowSelectWeapon", "show");
+        string o = Do("click ButtonEndless", "click ButtonPlay", "show");
         Assert.Contains("Weapon-1/Name: Fists", o);
         Assert.Contains("Weapon-1/Using: ✔", o);
         Assert.Contains("Weapon1/Name: Rifle", o);
         Assert.DoesNotContain("Weapon2", o);
         Assert.DoesNotContain("Weapon1/Using", o);
-        o = Do("click Weapon1 ClickItem", "show");
+        o = Do("click Weapon1 ", "show");
         Assert.Contains("Weapon1/Using: ✔", o);
         Assert.DoesNotContain("Weapon-1/Using", o);
 
-        o = Do("click IngameUI StartPlayGame", "wait 3", "show");
+        o = Do("click ButtonStart", "wait 3", "show");
         Assert.Equal("Rifle", Fists(0).weapon.itemName);
         Assert.Contains("Backpack/Grid/Rifle/Name: Rifle", o);
         Assert.DoesNotContain("Pistol", o);
@@ -380,5 +384,20 @@ public class PlayTests : Play
         Do("key H", "wait 4.7");
         Assert.Null(Fists(0).weapon);
         Assert.False(P(1).isFrozen);
+    }
+
+    [Fact]
+    public void OnlyWiredButtonsTakeTapsAndTheAttackIsHeld()
+    {
+        Fight();
+        Assert.Contains("no button ShopItemUI to tap now", Do("click ShopItemUI UnlockProcess"));
+        Assert.Contains("no button IngameUI to tap now", Do("click IngameUI x2Coin2"));
+        Assert.Contains("? click Controller UsePowerUp 0", Do("click Controller UsePowerUp 0"));
+        Assert.Contains("ButtonHeal takes no argument", Do("click ButtonHeal 0"));
+        Assert.Contains("ButtonAttack is held", Do("click ButtonAttack"));
+        Assert.Equal(0, PersistenData.Coin);
+        Assert.Equal(3, PersistenData.HealPowerUps);
+        Assert.False(PersistenData.checkHasItem("Weapon2"));
+        Assert.Contains("ButtonAttack, ButtonHeal, ButtonImmortal, ButtonFreeze, ButtonPause", Do("show"));
     }
 }
