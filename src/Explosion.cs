@@ -54,7 +54,7 @@ public class Explosion : MonoBehaviour
 			{
 				// Linear falloff from the part's pivot, e.g. radius 10 and distance 5 gives half
 				// damage.
-				float num2 = (radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius;
+				float num2 = Mathf.Max(0f, (radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius);
 				float damage = this.damage * num2;
 				component2.TakeDamage(damage, damager, Vector3.zero);
 			}
@@ -64,6 +64,6 @@ public class Explosion : MonoBehaviour
 				component3.Blow(damager);
 			}
 		}
-		CameraShakeController.Instance.AddShake(Vector3.up * 4f);
+		CameraShakeController.Instance.AddShake(Vector3.up * screenShakeForce);
 	}
 }

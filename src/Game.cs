@@ -998,7 +998,6 @@ public class Game : MonoBehaviour
                 foreach (Transform spawn in weaponSpawns)
                 {
                     Weapon wp = SpawnWeapon(Random.Range(0, weaponPool.Length), null, spawn.position, false);
-                    weaponCreated.Add(wp);
                     previousSpawn.Add(wp);
                 }
             }

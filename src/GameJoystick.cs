@@ -53,6 +53,7 @@ public class GameJoystick : MonoBehaviour, IDragHandler, IPointerDownHandler, IP
 
     private void OnDisable()
     {
+        isButtonDown = false;
         joyButton.color = new Color32(255, 255, 255, 0);
         joyBase.color = new Color32(255, 255, 255, 0);
         joyButton.transform.localPosition = Vector2.zero;

@@ -32,7 +32,7 @@ public class GameSession
         while (n > 1)
         {
             n--;
-            int k = UnityEngine.Random.Range(0, availableMapIDs.Count);
+            int k = UnityEngine.Random.Range(0, n + 1);
             var value = availableMapIDs[k];
             availableMapIDs[k] = availableMapIDs[n];
             availableMapIDs[n] = value;

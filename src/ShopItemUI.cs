@@ -70,6 +70,10 @@ public class ShopItemUI : GameUI {
 
 	}
 
+	private void OnDestroy() {
+		PersistenData.OnCoinChange -= OnCoinChange;
+	}
+
 	public void ShowShop() {
 		Show();
 		ShowWeapons();
@@ -103,8 +107,8 @@ public class ShopItemUI : GameUI {
 
 	private void Show(ShopItemType type) {
 		// Picking the tab that is already shown does nothing, so the grid is not rebuilt.
-		// ShowItemData also sets showType.
-		if(showType == type) {
+		// ShowItemData also sets showType, so on the Player tab it holds the shown item's type.
+		if(showType == type && sprShowing != sprButtonPlayer) {
 			return;
 		}
 		if (currentListing == null)

@@ -139,6 +139,9 @@ public class MenuShopTests : Play
         Assert.Contains(Shop + "groupBuy/buttonCoin/lbCoin: 150", shown);
         Assert.Contains("ShopItem(Clone)/lbName: Freeze", shown);
         Assert.DoesNotContain("ShopItem(Clone)/lbName: Rifle", shown);
+        Do("click ButtonPlayer", "click ButtonPowerUps");
+        Assert.Equal(275, s.shopItemUI.sprButtonPowerUps.width);
+        Assert.Equal(200, s.shopItemUI.sprButtonPlayer.width);
         shown = Do("click buttonCoin", "show");
         Assert.Equal(100, PersistenData.Coin);
         Assert.Equal(4, PersistenData.HealPowerUps);

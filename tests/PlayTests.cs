@@ -210,6 +210,8 @@ public class PlayTests : Play
         Assert.Contains("Player2/HealthBar: 90%", o);
         Assert.Contains("ShowDamage/Damage(Clone): -15", o);
         Assert.Equal(150, H(2).health);
+        Do("stick 1 0", "click ButtonPause", "click ButtonResume", "stick 1 0");
+        Assert.True(s.joystick.joyButton.color.a > 0);
     }
 
     [Fact]
