@@ -35,33 +35,31 @@ public class Explosion : MonoBehaviour
 		}
 		// Detached so a destroyed parent does not take the sound and particles with it; they get 5
 		// seconds to finish.
-		base.transform.parent = null;
-		Object.Destroy(base.gameObject, 5f);
+		transform.parent = null;
+		Destroy(gameObject, 5f);
 		particle.Play();
-		Collider[] array = Physics.OverlapSphere(base.transform.position, radius);
-		foreach (Collider collider in array)
+		foreach (Collider collider in Physics.OverlapSphere(transform.position, radius))
 		{
-			Rigidbody component = collider.gameObject.GetComponent<Rigidbody>();
-			if (component != null)
+			Rigidbody body = collider.gameObject.GetComponent<Rigidbody>();
+			if (body != null)
 			{
 				// Push scales with mass, clamped to 0.01–1. A 50 kg body gets 0.1 of force, and
 				// anything of 500 kg or more gets all of it.
-				float num = Mathf.Clamp(component.mass / 500f, 0.01f, 1f);
-				component.AddExplosionForce(force * num, base.transform.position, radius, 1f, ForceMode.Impulse);
+				float massFactor = Mathf.Clamp(body.mass / 500f, 0.01f, 1f);
+				body.AddExplosionForce(force * massFactor, transform.position, radius, 1f, ForceMode.Impulse);
 			}
-			CharacterPart component2 = collider.gameObject.GetComponent<CharacterPart>();
-			if ((bool)component2 && damage > 0f)
+			CharacterPart part = collider.gameObject.GetComponent<CharacterPart>();
+			if (part != null && damage > 0f)
 			{
 				// Linear falloff from the part's pivot, e.g. radius 10 and distance 5 gives half
 				// damage.
-				float num2 = Mathf.Max(0f, (radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius);
-				float damage = this.damage * num2;
-				component2.TakeDamage(damage, damager, Vector3.zero);
+				float falloff = Mathf.Max(0f, (radius - Vector3.Distance(transform.position, part.transform.position)) / radius);
+				part.TakeDamage(damage * falloff, damager, Vector3.zero);
 			}
-			BombCrate component3 = collider.gameObject.GetComponent<BombCrate>();
-			if (component3 != null)
+			BombCrate crate = collider.gameObject.GetComponent<BombCrate>();
+			if (crate != null)
 			{
-				component3.Blow(damager);
+				crate.Blow(damager);
 			}
 		}
 		CameraShakeController.Instance.AddShake(Vector3.up * screenShakeForce);
