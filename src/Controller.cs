@@ -125,8 +125,6 @@ if(!p.isAlive)
 continue;
 }
 
-float distToP = Mathf.Sign(p.mainRig.position.z - info.mainRig.position.z);
-
 float dist = Vector3.Distance(info.mainRig.position, p.mainRig.position);
 
 if(dist < minDistance)

@@ -313,7 +313,7 @@ public class Game : MonoBehaviour
                 sinceSpawnBox = delayTime;
                 // Boxes fall from height 6; the integer Random.Range excludes its maximum, so z is
                 // -10 to 9.
-                GameObject newBox = Instantiate(explodingBox, new Vector3(0, 6, Random.Range(-10, 10)), Quaternion.identity) as GameObject;
+                GameObject newBox = Instantiate(explodingBox, new Vector3(0, 6, Random.Range(-10, 10)), Quaternion.identity);
                 createdBox.Add(newBox);
             }
             sinceSpawnBox -= Time.deltaTime;
@@ -416,7 +416,7 @@ public class Game : MonoBehaviour
         // Spawn
         for (int i = 0; i < 4; i++)
         {
-            players[i] = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity) as CharacterInformation;
+            players[i] = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
             players[i].GetComponent<CharacterHealth>().OnStickmanDie += OnStickmanDie;
             players[i].GetComponent<CharacterHealth>().sprHealthBar = ingameUI.sprHealthBar[i];
 
@@ -506,7 +506,7 @@ public class Game : MonoBehaviour
         {
             if (weapon.id == weaponID)
             {
-                Weapon wp = Instantiate(weapon, position, Quaternion.Euler(0f, 90f, 0f)) as Weapon;
+                Weapon wp = Instantiate(weapon, position, Quaternion.Euler(0f, 90f, 0f));
                 if (holder != null)
                 {
                     holder.GetComponent<CharacterFighting>().PickupWeapon(wp, forcePick);
@@ -586,7 +586,7 @@ public class Game : MonoBehaviour
         {
             if (map.id == gameSession.currentMapID)
             {
-                playingMap = Instantiate(map, Vector3.zero, Quaternion.identity) as Map;
+                playingMap = Instantiate(map, Vector3.zero, Quaternion.identity);
                 mapBackground.sprite2D = bgSprites[playingMap.backgroundID];
             }
         }

@@ -29,10 +29,10 @@ public class Grenade : Bullet {
 
             // A character part sets the grenade off at once. A bomb crate is blown up, credited to
             // shooter, and the grenade carries on.
-            var v = rb.GetComponent<CharacterPart>();
+            var part = rb.GetComponent<CharacterPart>();
             var boomCrate = rb.GetComponent<BombCrate>();
 
-            if (v != null)
+            if (part != null)
             {
                 Boom();
             }

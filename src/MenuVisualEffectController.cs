@@ -32,7 +32,7 @@ public class MenuVisualEffectController : MonoBehaviour
         {
             demoPlayers[i].name = "DemoPlayer" + i;
             demoPlayers[i].SetColor(playerColors[i]);
-            game.SetCharacterLayer(demoPlayers[i].gameObject, (LayerMask)(9 + i));
+            game.SetCharacterLayer(demoPlayers[i].gameObject, 9 + i);
             demoPlayers[i].GetComponent<AIController>().enabled = true;
             // Every demo player receives the whole array as its enemy list.
             demoPlayers[i].GetComponent<AIController>().RegisterEnemies(demoPlayers);

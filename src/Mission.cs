@@ -20,7 +20,7 @@ public class Mission
     /// </summary>
     public float CurrentProgress
     {
-        get { return PlayerPrefs.GetFloat(PrefKeyProgress, 0); ; }
+        get { return PlayerPrefs.GetFloat(PrefKeyProgress, 0); }
         set { PlayerPrefs.SetFloat(PrefKeyProgress, value); }
     }
 
@@ -167,7 +167,7 @@ public class Mission
                 break;
 
             case MissionType.ClearWave:
-                this.Amount = UnityEngine.Random.Range(12, 20); ;
+                this.Amount = UnityEngine.Random.Range(12, 20);
                 break;
 
             case MissionType.DealDamage:

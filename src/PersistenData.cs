@@ -140,8 +140,7 @@ public class PersistenData
         {
             // Shares the DailyRewardDay key, and the fourth field is the progress. The value is -1
             // when nothing has been saved yet.
-            int value = int.Parse(PlayerPrefs.GetString("DailyRewardDay", "1990:1:1:-1").Split(':')[3]);
-            return value;
+            return int.Parse(PlayerPrefs.GetString("DailyRewardDay", "1990:1:1:-1").Split(':')[3]);
         }
     }
     public static void SaveRewardProgress(int saveProg)
@@ -195,8 +194,7 @@ public class PersistenData
         // ":id".
         string[] unlockedNewArray = new string[unlockedOldArray.Length + 1];
         unlockedOldArray.CopyTo(unlockedNewArray, 0);
-        string newData = value;
-        unlockedNewArray[unlockedNewArray.Length - 1] = newData;
+        unlockedNewArray[unlockedNewArray.Length - 1] = value;
 
         UnlockedItemData = unlockedNewArray;
     }
@@ -251,16 +249,16 @@ public class PersistenData
 
     public static int GetAdventureStarCount(int adventureID)
     {
-        int temp = 0;
+        int count = 0;
         foreach (var star in GetAdventureStars(adventureID))
         {
             // -1 marks an unplayed level and is not summed. For example, "3:2:-1:..." counts 5.
             if (star != -1)
             {
-                temp += star;
+                count += star;
             }
         }
-        return temp;
+        return count;
     }
 
     public static int[] GetAdventureStars(int adventureID)

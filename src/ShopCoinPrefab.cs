@@ -14,7 +14,7 @@ public class ShopCoinPrefab : MonoBehaviour
     {
         this.amount = amount;
         lbAmount.text = "+" + amount.ToString("0");
-        lbPrice.text = price.ToString();
+        lbPrice.text = price;
         inapp_sku = sku;
         this.shopCoinUI = shopCoinUI;
     }
